@@ -148,7 +148,7 @@ public class Simulation4D : MonoBehaviour
         schedules[17].scheduleSelectedEvent += Roof_Walls.SetAnimationPlayback;
 
         StartDate = DateTime.ParseExact("2019-03-01T00:00:00", "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
-        FinishDate = DateTime.ParseExact("2019-08-15T00:00:00", "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+        FinishDate = DateTime.ParseExact("2019-08-15T17:00:00", "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
         // Opens at FinishDate so the model first appears fully built. This runs before the window
         // is set, so the seek bar here is placed against the default window.
         ChangeCurrentDateTime(FinishDate);
