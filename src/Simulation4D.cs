@@ -284,10 +284,7 @@ public class Simulation4D : MonoBehaviour
     {
         // Setting isOn fires OnPlayPauseToggle, which clears isPlaying.
         PlayPauseToggle.isOn = false;
-        // Assigned directly rather than via ChangeCurrentDateTime, so the scene animation and date
-        // texts keep their previous values until the next change.
-        CurrentDateTime = StartDate;
-        UpdateSeekerBarAndFill();
+        ChangeCurrentDateTime(StartDate);
     }
 
     void OnSimulationSpeedSliderChanged(float changedValue)
@@ -350,15 +347,14 @@ public class Simulation4D : MonoBehaviour
             dateTime = dateTime.AddDays(1);
         }
 
-        ChangeCurrentDateTime(dateTime);
-
-        // Playback stops at the window end, not FinishDate. The clamp happens after
-        // ChangeCurrentDateTime, so visuals for this frame show the overshoot.
-        if (CurrentDateTime >= EndTimeStampDate)
+        // Playback stops at the window end, not FinishDate.
+        if (dateTime >= EndTimeStampDate)
         {
-            CurrentDateTime = EndTimeStampDate;
+            dateTime = EndTimeStampDate;
             PlayPauseToggle.isOn = false;
         }
+
+        ChangeCurrentDateTime(dateTime);
     }
 
     void ChangeCurrentDateTime(DateTime newDateTime)

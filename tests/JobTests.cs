@@ -84,6 +84,27 @@ public class JobTests
     }
 
     [Fact]
+    public void StopPausesAndShowsTheStartDate()
+    {
+        Scene scene = Open("click Stop", "toggle Play", "frames 30 1", "click Stop");
+
+        Assert.False(scene.Toggles["Play"].isOn);
+        Assert.Equal("Current Date:\t3/1/2019", scene.Simulation.CurrentDateText.text);
+        Assert.Equal("3/1/2019 00:00:00\nWeek 1\nDay 1 Friday", Status(scene));
+        Assert.All(Model(scene).Values.SelectMany(v => v), cut => Assert.Equal((0f, 0f), cut));
+    }
+
+    [Fact]
+    public void PlaybackStopsWithTheTextsOnTheWindowsEndDate()
+    {
+        Scene scene = Open("click Stop", "click ZoomIn", "toggle Play", "frames 90 1");
+
+        Assert.False(scene.Toggles["Play"].isOn);
+        Assert.Equal("Current Date:\t5/23/2019", scene.Simulation.CurrentDateText.text);
+        Assert.StartsWith("5/23/2019 20:30:00\n", Status(scene));
+    }
+
+    [Fact]
     public void StatusTogglesChooseTheTextFromTheNextChangeOfTheDate()
     {
         Scene scene = Open("toggle Date", "toggle Day");
