@@ -52,11 +52,11 @@ namespace UnityEngine
         /// <summary>
         /// A UI object (one that names RectTransform) gets a RectTransform as its transform.
         /// </summary>
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name, params Type[] componentTypes)
         {
             this.name = name;
-            Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
-            foreach (Type componentType in components.Where(type => type != typeof(RectTransform)))
+            Attach(componentTypes.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
+            foreach (Type componentType in componentTypes.Where(type => type != typeof(RectTransform)))
             {
                 AddComponent(componentType);
             }
