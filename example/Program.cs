@@ -173,9 +173,10 @@ public static class Program
         else if (what == "press" && words.Length == 2 && number)
         {
             // The event system sends a press only to the object under the pointer.
-            if (value < 0f || value > 600f)
+            RectTransform bar = simulation.TimelineBar.rectTransform;
+            if (Math.Abs(value - bar.anchoredPosition.x) > bar.rect.width / 2)
             {
-                return "press at " + value + " misses the timeline bar (0 to 600)";
+                return "press at " + value + " misses the timeline bar";
             }
             simulation.TimelineBar.OnPointerDown(new PointerEventData { position = new Vector2(value, 0f) });
         }
