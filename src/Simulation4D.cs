@@ -207,11 +207,19 @@ public class Simulation4D : MonoBehaviour
 
     void OnZoomInBtnClicked()
     {
-        StartTimeStampDate = CurrentDateTime;
         // Halves the span from the current date to the old window end. Example: current day 10,
-        // old end day 30, new window is day 10 to day 20. If the current date is at the old end,
-        // the window has zero width and the position divisions produce NaN or infinity.
-        EndTimeStampDate = StartTimeStampDate.Add(TimeSpan.FromMinutes((EndTimeStampDate - CurrentDateTime).TotalMinutes / 2));
+        // old end day 30, new window is day 10 to day 20. At or past the old end, it halves the
+        // span from the old start instead, and the new window ends at the current date.
+        if (CurrentDateTime >= EndTimeStampDate)
+        {
+            StartTimeStampDate = CurrentDateTime.Subtract(TimeSpan.FromMinutes((CurrentDateTime - StartTimeStampDate).TotalMinutes / 2));
+            EndTimeStampDate = CurrentDateTime;
+        }
+        else
+        {
+            StartTimeStampDate = CurrentDateTime;
+            EndTimeStampDate = StartTimeStampDate.Add(TimeSpan.FromMinutes((EndTimeStampDate - CurrentDateTime).TotalMinutes / 2));
+        }
         ZoomOutBtn.interactable = true;
 
         if (StartTimeStampDate <= StartDate)

@@ -140,6 +140,12 @@ public class JobTests
 
         Assert.Equal(("Day 1", "Day 168"), (Labels(scene)[0], Labels(scene)[^1]));
         Assert.False(scene.Buttons["ZoomOut"].interactable || scene.Buttons["SeekLeft"].interactable || scene.Buttons["SeekRight"].interactable);
+
+        Program.Command(scene, "drag 600");
+        Program.Command(scene, "click ZoomIn");
+
+        Assert.Equal(("Day 84", "Day 168"), (Labels(scene)[0], Labels(scene)[^1]));
+        Assert.Equal((600f, 1f), (scene.Simulation.TimelineSeekBar.anchoredPosition.x, scene.Simulation.TimeLineFill.fillAmount));
     }
 
     [Fact]
