@@ -540,7 +540,7 @@ public class Simulation4D : MonoBehaviour
         // count.
         int count = (int)Math.Floor(ts.TotalDays / 7);   // Number of whole weeks
         int remainder = (int)(ts.TotalDays % 7);         // Number of remaining days
-        int sinceLastDay = (int)(end.DayOfWeek - day);   // Number of days since last [day]
+        int sinceLastDay = end.DayOfWeek - day;          // Number of days since last [day]
         if (sinceLastDay < 0) sinceLastDay += 7;         // Adjust for negative days since last [day]
 
         // If the days in excess of an even week are greater than or equal to the number days since the last [day], then count this one, too.
